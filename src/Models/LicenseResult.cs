@@ -1,0 +1,3 @@
+namespace Akuru.Models;
+
+public record LicenseResult(bool Success, string Message);

@@ -14,8 +14,7 @@ public partial class SettingsWindow : Window
     public SettingsWindow()
     {
         InitializeComponent();
-        var vm = ResolveViewModel();
-        DataContext = vm;
+        DataContext = ResolveViewModel();
     }
 
     private static SettingsViewModel ResolveViewModel()
